@@ -287,8 +287,9 @@ public class PlayerController : MonoBehaviour
         // One "day" is 360 seconds of timer. For example, 720 s shows 2.
         t_val = timer / 360f;
 
-        // Looked up by name, so the end text object must be named "End".
-        GameObject obj = GameObject.Find("End");
+        // Looked up by name, so the end text object must be named "End"; inactive ones are searched
+        // too, since the end screen may be hidden until it is shown here.
+        GameObject obj = System.Array.Find(FindObjectsOfType<TMPro.TextMeshProUGUI>(true), t => t.gameObject.name == "End").gameObject;
         obj.GetComponent<TMPro.TextMeshProUGUI>().text = " red crumbs: " + r_val.ToString() +
                                                   "\n orange crumbs: " + o_val.ToString() +
                                                   "\n yellow crumbs: " + y_val.ToString() +

@@ -119,11 +119,15 @@ public class GameTests
     public void WalkingPastTheEndShowsTheStatsOnce()
     {
         var player = StartMiniGame();
+        // The end screen may be hidden until the player reaches it.
+        var endScreen = GameObject.Find("End");
+        endScreen.SetActive(false);
         Program.Step("b");
         var shown = Enumerable.Range(0, 300).Select(_ => Program.Step("w")).Where(s => s.Contains("days passed")).ToList();
         var end = Assert.Single(shown);
         Assert.Contains(" blue crumbs: 1\n violet crumbs: 0", end);
         Assert.Contains("days passed: 0.01", end);
+        Assert.True(endScreen.activeSelf);
         Assert.True(player.transform.position.z < -50f && player.transform.position.z > -50.5f);
     }
 

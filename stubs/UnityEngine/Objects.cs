@@ -12,6 +12,12 @@ namespace UnityEngine
         {
             return ((GameObject)original).Copy();
         }
+
+        // The loaded scene's components of a type, those of inactive objects too when asked.
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            return Engine.objects.Where(o => includeInactive || o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToArray();
+        }
     }
 
     public class GameObject : Object
