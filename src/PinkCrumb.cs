@@ -213,6 +213,7 @@ public class PinkCrumb : MonoBehaviour
                         if(g > 0.05)
                         {
                             0.05 -=> g;
+                            note.set_vol(g);
                         }
                     }
                     else
