@@ -1,5 +1,7 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 public class GreenCrumb : MonoBehaviour
 {
@@ -11,7 +13,11 @@ public class GreenCrumb : MonoBehaviour
     private float timeToFade = 2.0f;
     private ParticleSystem ps;
     private int ps_on;
+    // Unity sets a halo's size only through the editor's serialization: a player build has no halo
+    // growth.
+#if UNITY_EDITOR
     private SerializedObject halo;
+#endif
     private Color alphaColor;
     ChuckSubInstance myChuck;
     ChuckIntSyncer state;
@@ -173,7 +179,9 @@ public class GreenCrumb : MonoBehaviour
         ps.Stop();
 
         //get halo component and assign it to a var
+#if UNITY_EDITOR
         halo = new SerializedObject(GetComponent("Halo"));
+#endif
 
         //fade color value
         alphaColor = GetComponent<MeshRenderer>().material.color;
@@ -209,8 +217,10 @@ public class GreenCrumb : MonoBehaviour
             _size += 0.002f;
             // The halo size is written through its serialized property "m_Size", which must match
             // the Halo component's field name.
+#if UNITY_EDITOR
             halo.FindProperty("m_Size").floatValue = _size;
             halo.ApplyModifiedProperties();
+#endif
         }
 
         else if(evolution == 2)
@@ -228,8 +238,10 @@ public class GreenCrumb : MonoBehaviour
 
             //grow light
             _size += 0.005f;
+#if UNITY_EDITOR
             halo.FindProperty("m_Size").floatValue = _size;
             halo.ApplyModifiedProperties();
+#endif
 
             //increase chances of sparks
             ps_on = Random.Range(0, 5);

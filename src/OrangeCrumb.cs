@@ -1,5 +1,7 @@
 using UnityEngine;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 public class OrangeCrumb : MonoBehaviour
 {
@@ -11,7 +13,11 @@ public class OrangeCrumb : MonoBehaviour
     private float timeToFade = 2.0f;
     private ParticleSystem ps;
     private int ps_on;
+    // Unity sets a halo's size only through the editor's serialization: a player build has no halo
+    // growth.
+#if UNITY_EDITOR
     private SerializedObject halo;
+#endif
     private Color alphaColor;
     ChuckSubInstance myChuck;
     ChuckIntSyncer state;
@@ -172,7 +178,9 @@ public class OrangeCrumb : MonoBehaviour
         ps.Stop();
 
         //get halo component and assign it to a var
+#if UNITY_EDITOR
         halo = new SerializedObject(GetComponent("Halo"));
+#endif
 
         //fade color value
         alphaColor = GetComponent<MeshRenderer>().material.color;
@@ -207,8 +215,10 @@ public class OrangeCrumb : MonoBehaviour
             //grow light
             _size += 0.002f;
             // "m_Size" must match the Halo component's serialized field name.
+#if UNITY_EDITOR
             halo.FindProperty("m_Size").floatValue = _size;
             halo.ApplyModifiedProperties();
+#endif
         }
 
         else if(evolution == 2)
@@ -226,8 +236,10 @@ public class OrangeCrumb : MonoBehaviour
 
             //grow light
             _size += 0.005f;
+#if UNITY_EDITOR
             halo.FindProperty("m_Size").floatValue = _size;
             halo.ApplyModifiedProperties();
+#endif
 
             //increase chances of sparks
             ps_on = Random.Range(0, 5);
