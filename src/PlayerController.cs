@@ -264,41 +264,23 @@ public class PlayerController : MonoBehaviour
     //display the end
     void DisplayEnd()
     {
-        int r_val;
-        int o_val;
-        int y_val;
-        int g_val;
-        int b_val;
-        int v_val;
-        int p_val;
-        int c_val;
-        int j_val;
         float t_val;
 
-        r_val = r;
-        o_val = o;
-        y_val = y;
-        g_val = g;
-        b_val = b;
-        v_val = v;
-        p_val = p;
-        c_val = c;
-        j_val = j;
         // One "day" is 360 seconds of timer. For example, 720 s shows 2.
         t_val = timer / 360f;
 
         // Looked up by name, so the end text object must be named "End"; inactive ones are searched
         // too, since the end screen may be hidden until it is shown here.
         GameObject obj = System.Array.Find(FindObjectsOfType<TMPro.TextMeshProUGUI>(true), t => t.gameObject.name == "End").gameObject;
-        obj.GetComponent<TMPro.TextMeshProUGUI>().text = " red crumbs: " + r_val.ToString() +
-                                                  "\n orange crumbs: " + o_val.ToString() +
-                                                  "\n yellow crumbs: " + y_val.ToString() +
-                                                  "\n green crumbs: " + g_val.ToString() +
-                                                  "\n blue crumbs: " + b_val.ToString() +
-                                                  "\n violet crumbs: " + v_val.ToString() +
-                                                  "\n pink crumbs: " + p_val.ToString() +
-                                                  "\n\n camera switches: " + c_val.ToString() +
-                                                  "\n jumps: " + j_val.ToString() +
+        obj.GetComponent<TMPro.TextMeshProUGUI>().text = " red crumbs: " + r.ToString() +
+                                                  "\n orange crumbs: " + o.ToString() +
+                                                  "\n yellow crumbs: " + y.ToString() +
+                                                  "\n green crumbs: " + g.ToString() +
+                                                  "\n blue crumbs: " + b.ToString() +
+                                                  "\n violet crumbs: " + v.ToString() +
+                                                  "\n pink crumbs: " + p.ToString() +
+                                                  "\n\n camera switches: " + c.ToString() +
+                                                  "\n jumps: " + j.ToString() +
                                                   "\n\n days passed: " + t_val;
         obj.SetActive(true);
     }
